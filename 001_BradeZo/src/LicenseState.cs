@@ -96,8 +96,8 @@ public sealed class LicenseState
     public void SetConfiguredKey(string? licenseKey)
     {
         _configuredKey = LicenseKeyNormalizer.Normalize(licenseKey);
-		// Listener exceptions are swallowed so setting the key always completes.
-		try { Changed?.Invoke(); } catch { }
+        // Listener exceptions are swallowed so setting the key always completes.
+        try { Changed?.Invoke(); } catch { }
     }
 
     /// <summary>Kontrola online (backstop). Przy sukcesie aktualizuje pamięć podręczną i zgłasza <see cref="Changed"/>.</summary>
